@@ -16,11 +16,8 @@ using Android.Support.V4.App;
 using RestSharp;
 using Newtonsoft.Json;
 using System.Threading;
-using Java.Util;
 using Java.Lang;
-using Java.Text;
 using solnoTra;
-using System.Json;
 using Plugin.Geolocator; //PLUGIN PARA OBTENER COORDENADAS
 
 
@@ -61,7 +58,7 @@ namespace solnoTra
             SetSupportActionBar(toolbar);
             SupportActionBar.Title = GetString(Resource.String.app_name);
             SupportActionBar.Subtitle = GetString(Resource.String.title_selectCliente);
-            SupportActionBar.SetIcon(Resource.Drawable.Icon);
+            SupportActionBar.SetIcon(Resource.Drawable.icon);
             SupportActionBar.SetHomeButtonEnabled(true);
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Android.Webkit;
 using Android.Net;
 using System.Threading;
 using Android.Support.V7.App;

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Gms.Gcm;
 using Android.OS;
 using Android.Media;
-using System.Json;
 using Newtonsoft.Json;
 
 namespace solnoTra

@@ -3,10 +3,8 @@ using Android.Gms.Gcm.Iid;
 using Android.Content;
 using Android.OS;
 using Android.Util;
-using Java.IO;
 using Android.Views;
 using Android.Widget;
-using System.Json;
 
 namespace solnoTra
 {

@@ -16,16 +16,12 @@ using Android.Support.V4.View;
 using Android.Views;
 using Newtonsoft.Json;
 using Android.Widget;
-using Android.Locations;
 using Plugin.Geolocator;
-using Android.Support.Design.Widget;
 using Android.Content.Res;
 using Android.Graphics.Drawables;
 using Android.Graphics;
-using Android.Gms.Location;
 using Android.Widget;
 using Android.Net;
-using Java.Util;
 
 using Android.Content;
 using Java.Lang;

@@ -1,6 +1,5 @@
 using Android.Widget;
 using Android.Content;
-using System.Json;
 using RestSharp;
 using Android.Graphics;
 using Android.Media;

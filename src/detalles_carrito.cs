@@ -499,6 +499,12 @@ namespace solnoTra
             }
             return false;
         }
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            this.MenuInflater.Inflate(Resource.Menu.menu_detalles_carrito, menu);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
         #region BACK BUTTON EVENT
 
         //La app bar muestra el botón para subir (flecha) desde junto al logo de la app. 
@@ -515,6 +521,9 @@ namespace solnoTra
 
                     //causa que se regrese al activity padre
                     this.Finish();
+                    return true;
+                case Resource.Id.menu_home:
+                    Finish();
                     return true;
             }
 

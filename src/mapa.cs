@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Gms.Common.Apis;
 
 
 using Android.Graphics.Drawables;

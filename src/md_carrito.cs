@@ -1,4 +1,3 @@
-using Android.Locations;
 using RestSharp;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,7 @@ namespace solnoTra
 {
     public class md_carrito
     {
-        private string ipservidor = "http://203.0.113.10";
+        private string ipservidor = System.Environment.GetEnvironmentVariable("IPSERVIDOR") ?? "http://203.0.113.10";
         
         private string urlServidorP = "/solnotraProveedores";
         private string urlPagos = "/solnoTraRecarga";
@@ -118,7 +117,7 @@ namespace solnoTra
             }
 
             String responsee = response.Content;
-			RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 			List<cls_calificaciones> response_Deserialized = deserial.Deserialize<List<cls_calificaciones>>(response);
@@ -259,7 +258,7 @@ namespace solnoTra
                 return "0";
             }
 			String responsee = response2.Content;
-			RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 
@@ -330,7 +329,7 @@ namespace solnoTra
                 return "Disculpe, algo inesperado a sucedido al descargar los productos " + response.Content;
             }
             String responsee = response.Content;
-            RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+            RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
             List<cls_productos> response_Deserialized = deserial.Deserialize<List<cls_productos>>(response);
 
@@ -512,7 +511,7 @@ namespace solnoTra
 
 			Console.WriteLine("Categorias " + response.Content);
 			String responsee = response.Content;
-			RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 
@@ -565,6 +564,8 @@ namespace solnoTra
 			request.AddParameter("operacion", "getProveedoresActivos");
 			client.ExecuteAsync(request, response =>
 			{
+				// The answer comes on another thread: it writes through a connection of its own.
+				var db = new SQLiteConnection(pathToDatabase, false);
 				if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
 				{
 					Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
@@ -572,7 +573,7 @@ namespace solnoTra
 				}
 
 				String responsee = response.Content;
-				RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+				RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 				List<cls_proveedores> response_Deserialized = deserial.Deserialize<List<cls_proveedores>>(response);
 				try
@@ -625,7 +626,7 @@ namespace solnoTra
                 if (response_content.Trim() != "0")
 				{
                     Console.WriteLine("PHPPPP "+response_content);
-					RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+					RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 					List<cls_vendedor> response_Deserialized = deserial.Deserialize<List<cls_vendedor>>(response);
@@ -671,7 +672,7 @@ namespace solnoTra
 
 			Console.WriteLine("Categorias " + response.Content);
 			String responsee = response.Content;
-			RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 
@@ -701,6 +702,8 @@ namespace solnoTra
             request.AddParameter("db", dba);
             client.ExecuteAsync(request, response =>
 			{
+				// The answer comes on another thread: it writes through a connection of its own.
+				var db = new SQLiteConnection(pathToDatabase, false);
 				if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
 				{
 					Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
@@ -708,7 +711,7 @@ namespace solnoTra
 				}
 
 				String responsee = response.Content;
-				RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+				RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 				List<cls_productos_proveedor> response_Deserialized = deserial.Deserialize<List<cls_productos_proveedor>>(response);
@@ -748,7 +751,7 @@ namespace solnoTra
                     Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
                     return;
                 }
-				RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+				RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 				List<cls_productos_proveedor> response_Deserialized = deserial.Deserialize<List<cls_productos_proveedor>>(response);
@@ -876,7 +879,7 @@ namespace solnoTra
 			}
 
 			String responsee = response.Content;
-			RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 
@@ -917,7 +920,7 @@ namespace solnoTra
 			}
 
 			String responsee = response.Content;
-			RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
 
@@ -948,7 +951,7 @@ namespace solnoTra
 			request.AddParameter("operacion", "getAllMotivos");
 			request.AddParameter("db", dba);
 			IRestResponse response = client.Execute(request);
-			RestSharp.Deserializers.JsonDeserializer deserial = new RestSharp.Deserializers.JsonDeserializer();
+			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 			return deserial.Deserialize<List<cls_motivos>>(response);
 		}
 
@@ -997,7 +1000,7 @@ namespace solnoTra
 			db.DeleteAll<cls_ventas>();
 		}
 
-		public void getDevoluciones(String dba, String cedula , String fecha)
+		public String getDevoluciones(String dba, String cedula , String fecha)
 		{
 			var client = new RestClient(ipservidor);
             var request = new RestRequest(getUrlServidorP() + "/app/controllers/ctr_devoluciones.php", Method.POST);
@@ -1006,6 +1009,20 @@ namespace solnoTra
 			request.AddParameter("fecha", fecha);
 			IRestResponse response = client.Execute(request);
 			Console.WriteLine(response.Content);
+			return response.Content;
+		}
+
+		public String registrarVisita(String dba, String cedula, String nit, int idmotivo)
+		{
+			var client = new RestClient(ipservidor);
+			var request = new RestRequest(getUrlServidorP() + "/app/controllers/ctr_loginMovil.php", Method.POST);
+			request.AddParameter("operacion", "registrarVisita");
+			request.AddParameter("db", dba);
+			request.AddParameter("cedula", cedula);
+			request.AddParameter("nit", nit);
+			request.AddParameter("idmotivo", idmotivo);
+			IRestResponse response = client.Execute(request);
+			return response.Content;
 		}
 
 	}

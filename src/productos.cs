@@ -13,9 +13,6 @@ using Android.Content.PM;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Text;
-using Android.Nfc;
-using Android.Provider;
-using Android.Locations;
 using Android.Support.V4.App;
 using Android.Support.V4.View;
 using Android.Support.V4.Widget;
@@ -24,8 +21,6 @@ using Android.Support.V7.App;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using Android.Net;
 using Newtonsoft.Json;
-using Java.Security;
-using Android.Webkit;
 using SQLite;
 using System.Resources;
 

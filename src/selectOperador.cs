@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Java.Security;
 using Newtonsoft.Json;
 using RestSharp;
 using RestSharp.Deserializers;
