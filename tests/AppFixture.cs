@@ -1,0 +1,75 @@
+using AndroidHost;
+using Microsoft.AspNetCore.Builder;
+using solnoTra.Server;
+using Xunit;
+
+namespace solnoTra.Tests;
+
+/// <summary>The back end replacement on a free loopback port, a fresh HOME and the booted device.</summary>
+public class AppFixture : IDisposable
+{
+    public readonly WebApplication Server;
+
+    public AppFixture()
+    {
+        var home = Directory.CreateTempSubdirectory("solnotra-home-").FullName;
+        Directory.CreateDirectory(Path.Combine(home, "Documents"));
+        Environment.SetEnvironmentVariable("HOME", home);
+        Server = BackEnd.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        Server.StartAsync().Wait();
+        Environment.SetEnvironmentVariable("IPSERVIDOR", Server.Urls.First());
+        Device.Boot(typeof(md_carrito).Assembly);
+    }
+
+    public void Dispose() => Server.StopAsync().Wait();
+}
+
+[CollectionDefinition("app")]
+public class AppCollection : ICollectionFixture<AppFixture>
+{
+}
+
+/// <summary>Drives the app as the device shell does; each test starts from the launcher.</summary>
+[Collection("app")]
+public abstract class AppTest
+{
+    protected readonly AppFixture App;
+
+    protected AppTest(AppFixture app)
+    {
+        App = app;
+        Device.Network = true;
+        Device.Position = null;
+        lock (Device.Stack) Device.Stack.Clear();
+        lock (Device.Dialogs) Device.Dialogs.Clear();
+        lock (Device.Toasts) Device.Toasts.Clear();
+        lock (Device.Notifications) Device.Notifications.Clear();
+    }
+
+    /// <summary>Starts the app as the launcher does and waits for its first screen.</summary>
+    protected void Launch()
+    {
+        Device.Launch();
+        Until(() => Device.Top is activity_main);
+        Device.RunUntilQuiet();
+    }
+
+    protected static void Do(string command)
+    {
+        Shell.Execute(command);
+        Device.RunUntilQuiet();
+    }
+
+    protected static void Until(Func<bool> condition) => Assert.True(Device.RunUntil(condition, 20000), "timed out:\n" + Shell.Screen());
+
+    protected static T View<T>(string id) where T : Android.Views.View => Shell.Find<T>(id);
+
+    protected static string Text(string id) => View<Android.Widget.TextView>(id).Text;
+
+    protected static string LastToast()
+    {
+        lock (Device.Toasts) return Device.Toasts.LastOrDefault();
+    }
+
+    protected static Android.App.AlertDialog Dialog() => Shell.TopDialog() as Android.App.AlertDialog;
+}
