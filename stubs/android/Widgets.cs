@@ -308,13 +308,16 @@ namespace Android.Widget
             set
             {
                 if (adapter is BaseAdapter old)
-                    old.Changed -= Refresh;
+                    old.Changed -= RefreshLater;
                 adapter = value;
                 if (adapter is BaseAdapter now)
-                    now.Changed += Refresh;
+                    now.Changed += RefreshLater;
                 Refresh();
             }
         }
+
+        /// <summary>NotifyDataSetChanged only asks for a layout: the rows are rebuilt on the UI thread after the caller returns.</summary>
+        private void RefreshLater() => Device.Post(Refresh);
 
         internal void Refresh()
         {
