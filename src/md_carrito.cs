@@ -817,6 +817,7 @@ namespace solnoTra
 
 		public void activarProveedor(int idproveedor)
 		{
+			db.Query<cls_proveedores>("UPDATE cls_proveedores SET activo = ?", 0);
 			db.Query<cls_proveedores>("UPDATE cls_proveedores SET activo = ? WHERE idproveedorsolnotra = ? ", 1, idproveedor);
 			Console.WriteLine("Proveedor Activo " + idproveedor);
 		}
