@@ -38,6 +38,23 @@ public class StartTests : AppTest
         Assert.Equal(Device.GetString(Resource.String.error_description_no_internet), LastToast());
     }
 
+    [Fact]
+    public void WithNoBackEndTheLauncherStaysAndSaysTheStoresWereNotDownloaded()
+    {
+        var server = Environment.GetEnvironmentVariable("IPSERVIDOR");
+        try
+        {
+            Environment.SetEnvironmentVariable("IPSERVIDOR", "http://127.0.0.1:9");
+            Do("start categoriaPrincipalNegocios");
+            Until(() => LastToast() == Device.GetString(Resource.String.error_description_no_descargo));
+            Assert.IsType<categoriaPrincipalNegocios>(Device.Top);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("IPSERVIDOR", server);
+        }
+    }
+
     private class Tabla
     {
         public string name { get; set; }

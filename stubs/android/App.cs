@@ -176,11 +176,8 @@ namespace Android.App
 
         internal Activity Owner { get; }
 
-        public bool IsShowing { get; private set; }
-
         public void Show()
         {
-            IsShowing = true;
             lock (Device.Dialogs)
             {
                 Device.Dialogs.Remove(this);
@@ -190,7 +187,6 @@ namespace Android.App
 
         public void Dismiss()
         {
-            IsShowing = false;
             lock (Device.Dialogs) Device.Dialogs.Remove(this);
         }
     }

@@ -91,11 +91,8 @@ namespace AndroidHost
             catch (Exception e)
             {
                 Console.Error.WriteLine("E/AndroidRuntime: " + e);
-                LastCrash = e;
             }
         }
-
-        public static Exception LastCrash { get; set; }
 
         public static void Toast(string text)
         {

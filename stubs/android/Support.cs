@@ -17,8 +17,6 @@ namespace Android.Support.V4.App
 
         public FragmentActivity Activity { get; internal set; }
 
-        public Context Context => Activity;
-
         public virtual void OnCreate(Bundle savedInstanceState)
         {
         }

@@ -65,8 +65,6 @@ namespace Android.Views
 
         public event EventHandler<TouchEventArgs> Touch;
 
-        public bool HasClickHandlers => Click != null || Touch != null;
-
         public bool CallOnClick()
         {
             if (Click == null)
@@ -142,10 +140,6 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context)
         {
         }
-
-        public int ChildCount => children.Count;
-
-        public View GetChildAt(int index) => children[index];
 
         public virtual void AddView(View child)
         {

@@ -106,13 +106,6 @@ namespace Android.Widget
         }
     }
 
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context)
-        {
-        }
-    }
-
     public class ScrollView : ViewGroup
     {
         public ScrollView(Context context) : base(context)
@@ -256,10 +249,6 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, (IList)objects)
         {
         }
-
-        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, objects)
-        {
-        }
     }
 
     public abstract class Filter : Java.Lang.Object
@@ -338,19 +327,12 @@ namespace Android.Widget
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
-        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-
         public bool PerformItemClick(View view, int position, long id)
         {
             if (ItemClick == null)
                 return false;
             ItemClick(this, new ItemClickEventArgs(this, view, position, id));
             return true;
-        }
-
-        protected void RaiseItemSelected(int position)
-        {
-            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, Rows.ElementAtOrDefault(position), position, position));
         }
 
         public class ItemClickEventArgs : EventArgs
@@ -367,13 +349,6 @@ namespace Android.Widget
             public View View { get; }
             public int Position { get; }
             public long Id { get; }
-        }
-
-        public class ItemSelectedEventArgs : ItemClickEventArgs
-        {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
-            {
-            }
         }
     }
 
@@ -413,7 +388,6 @@ namespace Android.Widget
         public void SetSelection(int position)
         {
             selected = position;
-            RaiseItemSelected(position);
         }
 
         public override string Describe()
