@@ -188,6 +188,12 @@ namespace solnoTra
                                          GetString(Resource.String.Just_a_moment), true);
 						dialog.Show();
 
+						// The tapped store's categories load as in the list tab of its type.
+						if (tmp.idtiposnegocio == 1)
+							System.Console.WriteLine("Categorias : " + carrito.insertarCategorias());
+						else
+							carrito.getCategoriasNew(tmp.db);
+
 						// The download runs on a worker thread to keep the UI responsive. The
 						// categories screen starts and the dialog closes back on the UI thread,
 						// only after descargaInsertaProductos returns.

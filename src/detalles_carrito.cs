@@ -170,6 +170,7 @@ namespace solnoTra
 
 
                 var b = new Android.App.AlertDialog.Builder(this);
+                Android.App.AlertDialog mostrado = null;
                 // Only the first stored profile is used.
                 cls_perfil viejo = carrito.getPerfil().FirstOrDefault();
                 if (viejo != null)
@@ -179,12 +180,13 @@ namespace solnoTra
                     perfilViejo.FindViewById<TextView>(Resource.Id.vDir).Text = viejo.direccion;
                     perfilViejo.FindViewById<TextView>(Resource.Id.vReferencia).Text = viejo.masInfo;
                     perfilViejo.FindViewById<TextView>(Resource.Id.vTelefono).Text = viejo.telefono;
-                    // Deleting the profile discards this dialog and clicks Comprar again, so the
+                    // Deleting the profile closes this dialog and clicks Comprar again, so the
                     // dialog reopens with the empty entry form.
                     perfilViejo.FindViewById<ImageButton>(Resource.Id.btnDelete).Click += (e, i) =>
                     {
                         carrito.eliminarPerfil();
                         b.Dispose();
+                        mostrado.Dismiss();
                         btnComprar.CallOnClick();
                     };
                     //forma el mensaje a enviar.
@@ -408,7 +410,7 @@ namespace solnoTra
                     b.Dispose();
                 });
 
-                b.Show();
+                mostrado = b.Show();
             };
 
         }

@@ -216,6 +216,7 @@ public class CartTests : AppTest
         Do("start detalles_carrito");
         Do("click btnPay");
         Do("click btnDelete");
+        lock (Device.Dialogs) Assert.Single(Device.Dialogs);
         Assert.Empty(carrito.getPerfil().ToList());
         Assert.Equal("", Text("txtDir"));
         View<Spinner>("spinner_direccion");

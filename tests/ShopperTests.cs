@@ -225,6 +225,8 @@ public class ShopperTests : AppTest
         Until(() => Device.Top is categoriaProductos);
         Assert.Equal(abierta.idtienda, Device.Top.Intent.GetIntExtra("idtienda", 0));
         Assert.Equal(abierta.db, new md_carrito().getTiendaActiva().db);
+        var nombres = List("lvCategorias").Rows.Select(r => RowText(r, Resource.Id.txtNombreCat)).OrderBy(n => n);
+        Assert.Equal(BackEnd.Datos.Tienda(abierta.db).categorias.Select(c => c.nombreCategoria).OrderBy(n => n), nombres);
     }
 
     [Fact]
