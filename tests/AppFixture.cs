@@ -1,5 +1,7 @@
+using System.Diagnostics;
 using AndroidHost;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using solnoTra.Server;
 using Xunit;
 
@@ -72,4 +74,74 @@ public abstract class AppTest
     }
 
     protected static Android.App.AlertDialog Dialog() => Shell.TopDialog() as Android.App.AlertDialog;
+
+    /// <summary>Runs `accion` while md_carrito instances created meanwhile point at `direccion`.</summary>
+    protected static void ConServidor(string direccion, Action accion)
+    {
+        var antes = Environment.GetEnvironmentVariable("IPSERVIDOR");
+        Environment.SetEnvironmentVariable("IPSERVIDOR", direccion);
+        try { accion(); }
+        finally { Environment.SetEnvironmentVariable("IPSERVIDOR", antes); }
+    }
+
+    private static readonly Lazy<string> paginaDeError = new(() =>
+    {
+        var app = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        app.Run(c => c.Response.WriteAsync("<html><body>Error interno</body></html>"));
+        app.StartAsync().Wait();
+        return app.Urls.First();
+    });
+
+    /// <summary>A back end that answers every request with 200 and an HTML error page.</summary>
+    protected static string PaginaDeError => paginaDeError.Value;
+}
+
+/// <summary>Watches the replacement's requests for one path (counting them, holding them until released).</summary>
+public sealed class Peticiones : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
+{
+    private readonly string ruta;
+    private readonly ManualResetEventSlim soltar;
+    private readonly List<IDisposable> subs = new();
+    public int Total, Terminadas, Estado;
+
+    public Peticiones(string ruta, bool esperar = true)
+    {
+        this.ruta = ruta;
+        soltar = new ManualResetEventSlim(!esperar);
+        subs.Add(DiagnosticListener.AllListeners.Subscribe(this));
+    }
+
+    public void Soltar() => soltar.Set();
+
+    public void OnNext(DiagnosticListener l)
+    {
+        if (l.Name == "Microsoft.AspNetCore")
+            lock (subs) subs.Add(l.Subscribe(this));
+    }
+
+    public void OnNext(KeyValuePair<string, object> e)
+    {
+        if (e.Value is not HttpContext c || c.Request.Path.Value != ruta)
+            return;
+        if (e.Key.EndsWith("HttpRequestIn.Start"))
+        {
+            Interlocked.Increment(ref Total);
+            soltar.Wait(20000);
+        }
+        else if (e.Key.EndsWith("HttpRequestIn.Stop"))
+        {
+            Estado = c.Response.StatusCode;
+            Interlocked.Increment(ref Terminadas);
+        }
+    }
+
+    public void OnCompleted() { }
+
+    public void OnError(Exception error) { }
+
+    public void Dispose()
+    {
+        soltar.Set();
+        lock (subs) subs.ForEach(s => s.Dispose());
+    }
 }

@@ -76,15 +76,6 @@ public class SellerTests : AppTest
         Assert.IsType<detalles_carrito_proveedor>(Device.Top);
     }
 
-    /// <summary>Runs `accion` while md_carrito instances created meanwhile point at `direccion`.</summary>
-    static void ConServidor(string direccion, Action accion)
-    {
-        var antes = Environment.GetEnvironmentVariable("IPSERVIDOR");
-        Environment.SetEnvironmentVariable("IPSERVIDOR", direccion);
-        try { accion(); }
-        finally { Environment.SetEnvironmentVariable("IPSERVIDOR", antes); }
-    }
-
     static string PuertoCerrado()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);

@@ -1,10 +1,8 @@
-using System.Diagnostics;
 using Android.Gms.Maps;
 using Android.Graphics.Drawables;
 using Android.Support.V4.View;
 using Android.Widget;
 using AndroidHost;
-using Microsoft.AspNetCore.Http;
 using solnoTra.Server;
 using Xunit;
 
@@ -373,56 +371,6 @@ public class ShopperTests : AppTest
         {
             pepe.banner = original;
             peticiones.Dispose();
-        }
-    }
-
-    /// <summary>Watches the replacement's requests for one path (counting them, holding them until released).</summary>
-    private sealed class Peticiones : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
-    {
-        private readonly string ruta;
-        private readonly ManualResetEventSlim soltar;
-        private readonly List<IDisposable> subs = new();
-        public int Total, Terminadas, Estado;
-
-        public Peticiones(string ruta, bool esperar = true)
-        {
-            this.ruta = ruta;
-            soltar = new ManualResetEventSlim(!esperar);
-            subs.Add(DiagnosticListener.AllListeners.Subscribe(this));
-        }
-
-        public void Soltar() => soltar.Set();
-
-        public void OnNext(DiagnosticListener l)
-        {
-            if (l.Name == "Microsoft.AspNetCore")
-                lock (subs) subs.Add(l.Subscribe(this));
-        }
-
-        public void OnNext(KeyValuePair<string, object> e)
-        {
-            if (e.Value is not HttpContext c || c.Request.Path.Value != ruta)
-                return;
-            if (e.Key.EndsWith("HttpRequestIn.Start"))
-            {
-                Interlocked.Increment(ref Total);
-                soltar.Wait(20000);
-            }
-            else if (e.Key.EndsWith("HttpRequestIn.Stop"))
-            {
-                Estado = c.Response.StatusCode;
-                Interlocked.Increment(ref Terminadas);
-            }
-        }
-
-        public void OnCompleted() { }
-
-        public void OnError(Exception error) { }
-
-        public void Dispose()
-        {
-            soltar.Set();
-            lock (subs) subs.ForEach(s => s.Dispose());
         }
     }
 }
