@@ -142,22 +142,22 @@ namespace solnoTra
             };
 
                         // Need this to use the InvokeFilter
-            MenuItemCompat.SetOnActionExpandListener(searchItem, new SearchViewExpandListener(_adapter));
+            MenuItemCompat.SetOnActionExpandListener(searchItem, new SearchViewExpandListener(this));
             
             return true;
            
         }
 
         /// <summary>
-        /// Takes the adapter instance current when the menu was built; a new adapter from a later
-        /// OnResume is not seen here.
+        /// Reads the activity's adapter when the search collapses, so a new adapter from a later
+        /// OnResume is the one cleared.
         /// </summary>
         class SearchViewExpandListener : Java.Lang.Object, MenuItemCompat.IOnActionExpandListener
         {
-            readonly IFilterable _adapter;
-            public SearchViewExpandListener(IFilterable adapter)
+            readonly ListaClientes _activity;
+            public SearchViewExpandListener(ListaClientes activity)
             {
-                _adapter = adapter;
+                _activity = activity;
             }
 
             /// <summary>
@@ -166,7 +166,7 @@ namespace solnoTra
             public bool OnMenuItemActionCollapse(IMenuItem item)
             {
                 // Clear the search (or you'll get ghost results)
-                _adapter.Filter.InvokeFilter("");
+                _activity._adapter.Filter.InvokeFilter("");
                 return true;
             }
 
@@ -236,12 +236,9 @@ namespace solnoTra
                     var json = JsonConvert.SerializeObject(lista, Formatting.Indented);
 
 
-                    // The thread posts all its work straight back to the UI thread, so the request
-                    // still runs on the UI thread.
+                    // The request runs on this thread; its answer is handled back on the UI thread.
                     new System.Threading.Thread(new ThreadStart(delegate
                     {
-                        RunOnUiThread(() =>
-                        {
                             //PETICION POST PARA ENVIAR INFORMACION HASTA EL SERVIDOR.
                             RestClient ClienteBD = new RestClient(carrito.geIpServidor());
                             // DataFormat.Xml is set here and replaced with Json below; parameters
@@ -254,8 +251,7 @@ namespace solnoTra
                             request.AddParameter("nit", txtCC.Text);
                             request.AddParameter("nota", txtNota.Text);
                             request.AddParameter("cedula", usuario.cedula);
-                            // A null active supplier or vendor throws here, inside the UI
-                            // callback.
+                            // A null active supplier or vendor throws here, on the worker thread.
                             request.AddParameter("db",proveedor.db);
                             request.AddParameter("longitud", longitud);
                             request.AddParameter("latitud", latitud);
@@ -266,6 +262,8 @@ namespace solnoTra
                             // Execute blocks until the server answers.
                             var response = ClienteBD.Execute(request);
 
+                        RunOnUiThread(() =>
+                        {
                             int a;
                             // Any body that is not an integer becomes -1 and falls to the default
                             // message.
@@ -288,7 +286,7 @@ namespace solnoTra
                                     case 1 :
 
                                         cls_ventas venta = new cls_ventas();
-                                        venta.nit = nit;
+                                        venta.nit = txtCC.Text;
                                         venta.cliente = t.nombre;
                                         venta.total = carrito.getValorCompraP();
                                         venta.fecha =  System.DateTime.Now.ToString("d");

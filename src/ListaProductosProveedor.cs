@@ -109,27 +109,27 @@ namespace solnoTra
                 e.Handled = true;
             };
 
-            // The listener captures the adapter present now; an adapter rebuilt later in OnResume
-            // is not the one cleared on collapse.
-            MenuItemCompat.SetOnActionExpandListener(searchItem, new SearchViewExpandListener(_adapter));
+            // The listener reads the activity's adapter on collapse, so an adapter rebuilt later in
+            // OnResume is the one cleared.
+            MenuItemCompat.SetOnActionExpandListener(searchItem, new SearchViewExpandListener(this));
 
             return true;
         }
 
         private class SearchViewExpandListener : Java.Lang.Object, MenuItemCompat.IOnActionExpandListener
         {
-            private readonly IFilterable _adapter;
+            private readonly ListaProductosProveedor _activity;
 
-            public SearchViewExpandListener(IFilterable adapter)
+            public SearchViewExpandListener(ListaProductosProveedor activity)
             {
-                _adapter = adapter;
+                _activity = activity;
             }
 
             public bool OnMenuItemActionCollapse(IMenuItem item)
             {
                 // An empty constraint matches every name, so collapsing the search restores the
                 // full list.
-                _adapter.Filter.InvokeFilter("");
+                _activity._adapter.Filter.InvokeFilter("");
                 return true;
             }
 

@@ -71,10 +71,11 @@ namespace solnoTra
 				progres.Show ();
 				new Thread (new ThreadStart (delegate {
 					
-					// Both actions are posted to the UI thread in order, so categoriaProductos
-					// starts only after descargaInsertaProductos has returned.
+					// The download runs on this thread; both actions are posted to the UI thread
+					// after it, so categoriaProductos starts only after descargaInsertaProductos has
+					// returned.
+					carrito.descargaInsertaProductos (singleTienda.db);
 					RunOnUiThread (() => {
-						carrito.descargaInsertaProductos (singleTienda.db);
 						progres.Dismiss ();
 					});
 					RunOnUiThread (() => {

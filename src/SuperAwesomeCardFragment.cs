@@ -113,10 +113,12 @@ namespace solnoTra
 				
 				// The map fragment belongs to the layout's platform fragment manager, not the
 				// support one. The map is null until it is ready, and in that case markers and the
-				// click handler are skipped.
+				// click handler are skipped; a map already set up here keeps its markers and handler
+				// when this view is made again.
+				GoogleMap mapaAnterior = mMap;
 				mMap = ((MapFragment)this.Activity.FragmentManager.FindFragmentById(Resource.Id.map)).Map;
 
-				if(null!=mMap)
+				if(null!=mMap && mMap!=mapaAnterior)
 				{
 					mMap.MapType = GoogleMap.MapTypeNormal;
 
@@ -196,11 +198,12 @@ namespace solnoTra
 
 						// The download runs on a worker thread to keep the UI responsive. The
 						// categories screen starts and the dialog closes back on the UI thread,
-						// only after descargaInsertaProductos returns.
+						// only after descargaInsertaProductos returns, unless the screen was left
+						// meanwhile.
 						new System.Threading.Thread(() => {
 							carrito.descargaInsertaProductos(tmp.db);
 
-							Activity.RunOnUiThread(() => {
+							Activity?.RunOnUiThread(() => {
 								StartActivity(categorias);
 								dialog.Dismiss();
 							});
@@ -266,7 +269,7 @@ namespace solnoTra
                         new System.Threading.Thread(() => {
                             carrito.descargaInsertaProductos(tmp.db);
 
-                            Activity.RunOnUiThread(() => {
+                            Activity?.RunOnUiThread(() => {
                                 StartActivity(categorias);
                                 dialog1.Dismiss();
                             });
@@ -331,7 +334,7 @@ namespace solnoTra
 							new System.Threading.Thread(() => {
 								carrito.descargaInsertaProductos(tmp.db);
 
-								Activity.RunOnUiThread(() => {
+								Activity?.RunOnUiThread(() => {
 									StartActivity(categorias);
 									dialog2.Dismiss();
 								});
@@ -389,7 +392,7 @@ namespace solnoTra
 							new System.Threading.Thread(() => {
 								carrito.descargaInsertaProductos(tmp.db);
 
-								Activity.RunOnUiThread(() => {
+								Activity?.RunOnUiThread(() => {
 									StartActivity(categorias);
 									dialog3.Dismiss();
 								});
@@ -451,7 +454,7 @@ namespace solnoTra
 							new System.Threading.Thread(() => {
 								carrito.descargaInsertaProductos(tmp.db);
 
-								Activity.RunOnUiThread(() => {
+								Activity?.RunOnUiThread(() => {
 									StartActivity(categorias);
 									dialog4.Dismiss();
 								});
@@ -511,7 +514,7 @@ namespace solnoTra
 								new System.Threading.Thread(() => {
                                     carrito.descargaInsertaProductos(tmp.db);
 
-									Activity.RunOnUiThread(() => {
+									Activity?.RunOnUiThread(() => {
 										StartActivity(categorias);
 										dialog5.Dismiss();
 									});
@@ -570,7 +573,7 @@ namespace solnoTra
 							new System.Threading.Thread(() => {
 								carrito.descargaInsertaProductos(tmp.db);
 
-								Activity.RunOnUiThread(() => {
+								Activity?.RunOnUiThread(() => {
 									StartActivity(categorias);
 									dialog6.Dismiss();
 								});

@@ -34,6 +34,7 @@ namespace solnoTra
         MediaPlayer _player;
         ImageButton _start, _stop;
         Boolean archivo = false;
+        Boolean grabando = false;
         System.Timers.Timer _timer;
         Int32 _countSeconds;
         String path;
@@ -226,7 +227,7 @@ namespace solnoTra
 
 
                 //define los botones del cuadro de dialogo
-                b.SetPositiveButton("Enviar", (e, i) =>
+                EventHandler<DialogClickEventArgs> enviar = (e, i) =>
                 {
                     //Registramos el pedido con una estructura de notificaciones
                     //o si no tiene wifi, por screenshot
@@ -317,14 +318,14 @@ namespace solnoTra
                             else
                             {
                                 Toast.MakeText(this, GetString(Resource.String.errNotEmpty), ToastLength.Short).Show();
-                                // Returning here still closes the dialog, because the positive
-                                // button dismisses it; the marked errors are not seen again.
+                                // Returning here keeps the dialog open with the marked errors.
                                 return;
                             }
 
 
                         }
 
+                        mostrado.Dismiss();
                         // The cart is serialized to indented JSON and sent as the Objson field.
                         List<cls_productos> aList = carrito.getListaCarrito();
                         string json = JsonConvert.SerializeObject(aList,
@@ -398,11 +399,13 @@ namespace solnoTra
                     }
                     else
                     {
+                        mostrado.Dismiss();
                         Toast.MakeText(this, Resource.String.msgException, ToastLength.Long).Show();
                     }
 
 
-                });
+                };
+                b.SetPositiveButton("Enviar", (EventHandler<DialogClickEventArgs>)null);
 
                 b.SetNegativeButton("Cancelar", (e, i) =>
                 {
@@ -411,6 +414,9 @@ namespace solnoTra
                 });
 
                 mostrado = b.Show();
+                // Enviar's own click replaces the dialog's, which would close it before the
+                // fields are checked; enviar closes it when the order goes ahead.
+                mostrado.GetButton((int)DialogButtonType.Positive).Click += (e, i) => enviar(e, null);
             };
 
         }
@@ -449,16 +455,22 @@ namespace solnoTra
             _recorder.Start();
 
             archivo = true;
+            grabando = true;
         }
 
         /// <summary>
-        /// Stopping then Reset returns the recorder to its idle state so it can record again, and
-        /// the file is played back right away for the customer to hear.
+        /// Does nothing unless a recording is under way. Stopping then Reset returns the recorder
+        /// to its idle state so it can record again, and the file is played back right away for
+        /// the customer to hear, in place of any playback still running.
         /// </summary>
         private void parar2(object sender, EventArgs e)
         {
+            if (!grabando)
+                return;
+            grabando = false;
             _recorder.Stop();
             _recorder.Reset();
+            _player.Reset();
             _player.SetDataSource(path);
             _player.Prepare();
             _player.Start();
@@ -475,13 +487,18 @@ namespace solnoTra
             _recorder.Start();
 
             archivo = true;
+            grabando = true;
 
         }
 
         private void parar(object sender, EventArgs e)
         {
+            if (!grabando)
+                return;
+            grabando = false;
             _recorder.Stop();
             _recorder.Reset();
+            _player.Reset();
             _player.SetDataSource(path);
             _player.Prepare();
             _player.Start();
@@ -560,6 +577,7 @@ namespace solnoTra
             _recorder.Dispose();
             _player = null;
             _recorder = null;
+            grabando = false;
         }
         #endregion
     }

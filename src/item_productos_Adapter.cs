@@ -96,9 +96,9 @@ namespace solnoTra
             {
                 //recuperamos la info del txtNumero en el fregmento de productos
                 txtNumero = row.FindViewById<EditText>(Resource.Id.txtCarrito);
-                // int.Parse throws if the text box holds anything other than an integer, such as
-                // empty text.
-                var n = int.Parse(txtNumero.Text);
+                // An empty or unreadable box counts as 0.
+                int n;
+                int.TryParse(txtNumero.Text, out n);
                 n++;//aumentamos en 1
                 txtNumero.Text = n.ToString();
                 item.carrito = n;
@@ -120,7 +120,8 @@ namespace solnoTra
             btnMenos.Click += delegate
             {
                 txtNumero = row.FindViewById<EditText>(Resource.Id.txtCarrito);
-                var n = int.Parse(txtNumero.Text);
+                int n;
+                int.TryParse(txtNumero.Text, out n);
                 if (n > 0)
                 {
                     n--;
@@ -214,14 +215,16 @@ namespace solnoTra
             {
                 // Replaces the visible list with the matches; _originalData keeps the full set for
                 // the next search.
-                using (var values = results.Values)
-                    _adapter.items = values.ToArray<Java.Lang.Object>()
-                        .Select(r => r.ToNetObject<cls_productos>()).ToList();
+                // A null constraint publishes no values, and the list stays as it is.
+                if (results.Values != null)
+                    using (var values = results.Values)
+                        _adapter.items = values.ToArray<Java.Lang.Object>()
+                            .Select(r => r.ToNetObject<cls_productos>()).ToList();
 
                 _adapter.NotifyDataSetChanged();
 
                 // Don't do this and see GREF counts rising
-                constraint.Dispose();
+                constraint?.Dispose();
                 results.Dispose();
             }
         }// Filter

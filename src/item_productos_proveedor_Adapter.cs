@@ -79,7 +79,9 @@ namespace solnoTra
 			btnMas.Click += (b, e) =>
             {
                 txtNumero = row.FindViewById<EditText>(Resource.Id.txtNumero);
-                int num = Int32.Parse(txtNumero.Text.ToString());
+                int num;
+                // A cleared box counts as 0.
+                Int32.TryParse(txtNumero.Text.ToString(), out num);
                 // Quantity can rise only up to invinicial, the stock on hand; e.g. with 3
                 // available a fourth tap does nothing.
                 if (num < item.invinicial)
@@ -100,7 +102,8 @@ namespace solnoTra
             btnMenos.Click += (b, e) =>
             {
                 txtNumero = row.FindViewById<EditText>(Resource.Id.txtNumero);
-                int num = Int32.Parse(txtNumero.Text.ToString());
+                int num;
+                Int32.TryParse(txtNumero.Text.ToString(), out num);
 
 				// Quantity never goes below zero; at zero the value is written back as 0.
 				if (num > 0)
@@ -128,8 +131,11 @@ namespace solnoTra
                 if (e.Text.Count() > 0)
                 {
                     md_carrito carrito = new md_carrito();
-                    // Parses the typed text as a whole number.
-                    int numEdit = Int32.Parse(e.Text.ToString());
+                    // Parses the typed text as a whole number; one too long for an int is above
+                    // any stock.
+                    int numEdit;
+                    if (!Int32.TryParse(e.Text.ToString(), out numEdit))
+                        numEdit = Int32.MaxValue;
 
                     // Quantities up to the stock are stored as typed; for example 5 with 8
                     // available saves 5.
@@ -237,13 +243,15 @@ namespace solnoTra
 
             protected override void PublishResults(Java.Lang.ICharSequence constraint, FilterResults results)
             {
-                using (var values = results.Values)
-                    _adapter.items = values.ToArray<Java.Lang.Object>()
-                        .Select(r => r.ToNetObject<cls_productos_proveedor>()).ToList();
+                // A null constraint publishes no values, and the list stays as it is.
+                if (results.Values != null)
+                    using (var values = results.Values)
+                        _adapter.items = values.ToArray<Java.Lang.Object>()
+                            .Select(r => r.ToNetObject<cls_productos_proveedor>()).ToList();
 
                 _adapter.NotifyDataSetChanged();
 
-                constraint.Dispose();
+                constraint?.Dispose();
                 results.Dispose();
             }
         }

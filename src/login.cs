@@ -53,12 +53,12 @@ namespace solnoTra
                 var progressDialog = Android.App.ProgressDialog.Show(this, "Por favor espere...", "Comprobando información!", true);
                 progressDialog.Show();
 
-                // The login call runs on the UI thread before the worker starts. Its result is 1
-                // for success, 0 for bad credentials and -1 for a connection problem.
-                int result = carrito.logueo(proveedor.idproveedorsolnotra, proveedor.db, txtUsuario.Text, txtClave.Text);
-
                 new Thread(new ThreadStart(delegate
                 {
+                    // The login call runs on this worker thread. Its result is 1 for success, 0
+                    // for bad credentials and -1 for a connection problem.
+                    int result = carrito.logueo(proveedor.idproveedorsolnotra, proveedor.db, txtUsuario.Text, txtClave.Text);
+
                     if (result == 1)
                     {
                         // Categories and products load before the supplier is activated, so

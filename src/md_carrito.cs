@@ -67,7 +67,7 @@ namespace solnoTra
 
         public string getToken()
         {
-            return db.Table<cls_token>().LastOrDefault().token;
+            return db.Table<cls_token>().LastOrDefault()?.token;
         }
 
 
@@ -331,10 +331,11 @@ namespace solnoTra
             String responsee = response.Content;
             RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
-            List<cls_productos> response_Deserialized = deserial.Deserialize<List<cls_productos>>(response);
-
             try
             {
+                // An answer that is not a product list, such as an error page, is returned as a
+                // message like a failed insert.
+                List<cls_productos> response_Deserialized = deserial.Deserialize<List<cls_productos>>(response);
                 limpiarProductos();
 
                 if (db.InsertAll(response_Deserialized) != 0)
@@ -343,7 +344,7 @@ namespace solnoTra
                 }
                 return "Productos descargados e insertados de forma correcta";
             }
-            catch (SQLiteException error)
+            catch (Exception error)
             {
                 return error.Message;
             }
@@ -475,6 +476,11 @@ namespace solnoTra
 			db.DeleteAll<cls_pedido_guardado>();
 		}
 
+		public void eliminarPedidoGuardado(int idProducto)
+		{
+			db.Delete<cls_pedido_guardado>(idProducto);
+		}
+
 		public int getValorCompraPedidosGuardados()
 		{
 			List<cls_pedido_guardado> lst = db.Table<cls_pedido_guardado>().Where(v => v.carrito > 0).ToList();
@@ -515,10 +521,10 @@ namespace solnoTra
 
 
 
-			List<cls_categorias> response_Deserialized = deserial.Deserialize<List<cls_categorias>>(response);
-
 			try
 			{
+				// An answer that is not a category list is written out like a failed insert.
+				List<cls_categorias> response_Deserialized = deserial.Deserialize<List<cls_categorias>>(response);
 				db.DeleteAll<cls_categorias>();
 
 				if (db.InsertAll(response_Deserialized) != 0)
@@ -527,7 +533,7 @@ namespace solnoTra
 				}
 				Console.WriteLine("Categorias descargadas e insertadas");
 			}
-			catch (SQLiteException error)
+			catch (Exception error)
 			{
 				Console.WriteLine(error.Message);
 			}
@@ -635,7 +641,6 @@ namespace solnoTra
 					{
 						if (db.Insert(response_Deserialized.LastOrDefault()) != 0)
 						{
-							db.Insert(response_Deserialized.LastOrDefault());
 							setIdProveedorAVendedor(idproveedor);
 							respuesta = 1;
 						}

@@ -37,6 +37,9 @@ namespace solnoTra
 
             FindViewById<LinearLayout>(Resource.Id.layoutPedidoOK).Touch += (b, e) =>
             {
+                // A touch raises a press, moves and a release; only the release leaves.
+                if (e.Event.Action != MotionEventActions.Up)
+                    return;
                 Intent i = new Intent(ApplicationContext, typeof(categoriaPrincipalNegocios));
                 // ClearTop plus NewTask returns to the main store list and drops the screens of
                 // the finished order above it. Tapping the layout, tapping the button and pressing

@@ -38,14 +38,7 @@ namespace solnoTra
             SupportActionBar.SetHomeButtonEnabled(true);
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
-            md_carrito carrito = new md_carrito();
-
             txtValorTotal = FindViewById<TextView>(Resource.Id.txtValorTotal);
-            // The total is computed once in OnCreate and is not recomputed in OnResume; the
-            // adapter also receives txtValorTotal.
-            int valor = carrito.getValorCompraPedidosGuardados();
-
-            txtValorTotal.Text = valor.ToString("C", nfi);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)
@@ -66,12 +59,16 @@ namespace solnoTra
         }
 
         /// <summary>
-        /// The list is rebuilt on every resume so it reflects saved orders changed elsewhere.
+        /// The list and total are rebuilt on every resume so they reflect saved orders changed
+        /// elsewhere; the adapter also receives txtValorTotal.
         /// </summary>
         protected override void OnResume()
         {
             base.OnResume();
             md_carrito carrito = new md_carrito();
+            int valor = carrito.getValorCompraPedidosGuardados();
+
+            txtValorTotal.Text = valor.ToString("C", nfi);
 
             List<cls_pedido_guardado> listadoPedidosGuardados = carrito.getPedidosGuardados();
 

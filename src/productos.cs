@@ -112,9 +112,9 @@ namespace solnoTra
                 e.Handled = true;
             };
 
-            // The listener holds the adapter that exists when the menu is built. If OnResume later
-            // swaps in a new adapter, a collapse clears the filter on the old one.
-            MenuItemCompat.SetOnActionExpandListener(item, new SearchViewExpandListener(_adapter));
+            // The listener reads the activity's adapter on collapse, so an adapter rebuilt later in
+            // OnResume is the one cleared.
+            MenuItemCompat.SetOnActionExpandListener(item, new SearchViewExpandListener(this));
             return true;
         }
 
@@ -136,16 +136,16 @@ namespace solnoTra
         /// </summary>
         private class SearchViewExpandListener : Java.Lang.Object, MenuItemCompat.IOnActionExpandListener
         {
-            private readonly IFilterable _adapter;
+            private readonly productos _activity;
 
-            public SearchViewExpandListener(IFilterable adapter)
+            public SearchViewExpandListener(productos activity)
             {
-                _adapter = adapter;
+                _activity = activity;
             }
 
             public bool OnMenuItemActionCollapse(IMenuItem item)
             {
-                _adapter.Filter.InvokeFilter("");
+                _activity._adapter.Filter.InvokeFilter("");
                 return true;
             }
 
@@ -240,10 +240,19 @@ namespace solnoTra
             btnEliminar.Click += (sender, e) =>
             {
                 // The row leaves the in-memory list first, then the stored quantity drops to 0 so
-                // the recomputed total no longer counts it.
+                // the recomputed total no longer counts it. In the saved-orders screen the row is
+                // the saved order's, which is deleted instead.
                 items.Remove(item);
-                carrito.updateCantidadCarrito(item.idProducto, 0);
-                txtValortotal.Text = carrito.getValorCompra().ToString("C", nfi);
+                if (context is pedidosGuardados)
+                {
+                    carrito.eliminarPedidoGuardado(item.idProducto);
+                    txtValortotal.Text = carrito.getValorCompraPedidosGuardados().ToString("C", nfi);
+                }
+                else
+                {
+                    carrito.updateCantidadCarrito(item.idProducto, 0);
+                    txtValortotal.Text = carrito.getValorCompra().ToString("C", nfi);
+                }
 
                 NotifyDataSetChanged();
             };

@@ -109,6 +109,19 @@ public class CartTests : AppTest
         Assert.IsType<pedidosGuardados>(Device.Top);
         Assert.Single(View<ListView>("lvDetallesCarrito").Rows);
         Assert.Equal("$ 19.000,00", Text("txtValorTotal"));
+
+        // Deleting the saved line deletes it from the saved order, not from the cart.
+        Do("row lvDetallesCarrito 0 btnEliminar");
+        Assert.Equal("$ 0,00", Text("txtValorTotal"));
+        Assert.Empty(carrito.getPedidosGuardados());
+        Assert.Equal(19000, carrito.getValorCompra());
+
+        // Saved again on another screen, the order's total shows on return.
+        Do("start detalles_carrito");
+        Do("click btnGuardarCarrito");
+        Do("back");
+        Assert.IsType<pedidosGuardados>(Device.Top);
+        Assert.Equal("$ 19.000,00", Text("txtValorTotal"));
     }
 
     [Fact]
@@ -142,6 +155,7 @@ public class CartTests : AppTest
         Do("type txtTelefono 3001234567");
         Do("type etNombre Ana");
         Do("type txtInfo Porteria");
+        Do("click btnAChatRojo");
         Do("click btnAChatAzul");
         Do("click btnAChatRojo");
         Do("dialog positive");
@@ -187,6 +201,8 @@ public class CartTests : AppTest
         Assert.Empty(carrito.getPerfil().ToList());
         Assert.Equal(2, carrito.countProductos());
         Assert.IsType<detalles_carrito>(Device.Top);
+        Assert.Equal(Texto(Resource.String.Confirmar_Datos), Dialog().Title);
+        Assert.Equal("10", Text("txtDir"));
     }
 
     [Fact]
@@ -194,6 +210,9 @@ public class CartTests : AppTest
     {
         var carrito = CarritoConProductos();
         GuardarPerfil(carrito);
+        // Sent before any token is stored, the order goes without one.
+        using (var db = new SQLiteConnection(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents", "tienda.db")))
+            db.DeleteAll<cls_token>();
         Do("start detalles_carrito");
         Do("click btnPay");
         Assert.Equal("Luis", Text("vName"));

@@ -123,7 +123,18 @@ public class SellerTests : AppTest
     [Fact]
     public void LoginStoresTheSellerAndLoadsCatalogueAndOwnCustomers()
     {
-        SesionElSol();
+        using (var login = new Peticiones("/solnotraProveedores/app/controllers/ctr_loginMovil.php"))
+        {
+            // The check goes out off the UI thread: the progress dialog shows while the server holds it.
+            AbrirProveedores();
+            Entrar(0, "jperez", "1234");
+            Until(() => login.Total == 1);
+            Assert.Equal(0, login.Terminadas);
+            Assert.IsType<Android.App.ProgressDialog>(Shell.TopDialog());
+        }
+        Until(() => Device.Top is ListaCategoriasProveedor && carrito.getProductosPCategorias(1).Count == 2 && carrito.getAllClientesProveedor().Count > 0);
+        Device.RunUntilQuiet();
+        using (var db = Db()) Assert.Equal(1, db.Table<cls_vendedor>().Count());
         Assert.DoesNotContain(Device.Stack.ToArray(), a => a is login);
         var vendedor = carrito.getVendedor();
         Assert.Equal("80123456", vendedor.cedula);
@@ -228,6 +239,12 @@ public class SellerTests : AppTest
         Assert.Equal(0, EnCarrito(1003));
         Assert.Equal("0", Text("txtCantidad"));
         Assert.StartsWith("LA CANTIDAD SOLICITADA ES MAYOR", LastToast());
+
+        // A cleared box counts as 0.
+        Do("type txtNumero");
+        Do("row lvProductos 0 btnMas");
+        Assert.Equal("1", EnFila<EditText>("lvProductos", 0, "txtNumero").Text);
+        Assert.Equal(1, EnCarrito(1003));
     }
 
     [Fact]
@@ -275,7 +292,14 @@ public class SellerTests : AppTest
         Assert.Equal("800333444", Text("txtCC"));
         Assert.Equal("Jorge Beltran", Text("txtNombres"));
         Do("type txtNota Entregar en la tarde");
-        Do("dialog positive");
+        using (var envio = new Peticiones("/solnotraProveedores/pedidos.php"))
+        {
+            // The order goes out off the UI thread: the progress dialog shows while the server holds it.
+            Do("dialog positive");
+            Until(() => envio.Total == 1);
+            Assert.Equal(0, envio.Terminadas);
+            Assert.IsType<Android.App.ProgressDialog>(Shell.TopDialog());
+        }
         Until(() => Device.Top is pedidoOkProveedor);
 
         PedidoVendedor p;

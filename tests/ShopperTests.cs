@@ -184,7 +184,14 @@ public class ShopperTests : AppTest
         Assert.Equal(Device.GetString(Resource.String.Error_Cerrada), LastToast());
         Assert.IsType<ListaTiendas>(Device.Top);
 
-        Do("row lvPedidos 0");
+        using (var descarga = new Peticiones("/solnoTraDBv2/app/controllers/ctr_movil.php"))
+        {
+            // The products download off the UI thread: the progress dialog shows while the server holds them.
+            Do("row lvPedidos 0");
+            Until(() => descarga.Total == 1);
+            Assert.Equal(0, descarga.Terminadas);
+            Assert.IsType<Android.App.ProgressDialog>(Shell.TopDialog());
+        }
         Until(() => Device.Top is categoriaProductos);
         Assert.Equal(Tiendas(1)[0].db, new md_carrito().getTiendaActiva().db);
         Do("back");
@@ -225,6 +232,12 @@ public class ShopperTests : AppTest
         Assert.Equal(abierta.db, new md_carrito().getTiendaActiva().db);
         var nombres = List("lvCategorias").Rows.Select(r => RowText(r, Resource.Id.txtNombreCat)).OrderBy(n => n);
         Assert.Equal(BackEnd.Datos.Tienda(abierta.db).categorias.Select(c => c.nombreCategoria).OrderBy(n => n), nombres);
+
+        // An error page for an answer still opens the store, and the progress dialog closes.
+        Do("back");
+        ConServidor(PaginaDeError, () => Do("marker " + abierta.nombre));
+        Until(() => Device.Top is categoriaProductos);
+        lock (Device.Dialogs) Assert.Empty(Device.Dialogs);
     }
 
     [Fact]
@@ -276,6 +289,11 @@ public class ShopperTests : AppTest
         Assert.Equal("$ 90.000,00", Text("txtValorTotal"));
         Assert.Equal("1", Text("txtCantidad"));
         Assert.Equal(2, new md_carrito().getListaCarrito().Single().carrito);
+        // A cleared box counts as 0.
+        Do("type txtCarrito");
+        Do("row lvProductos 0 btnMas");
+        Assert.Equal("1", RowText(List("lvProductos").Rows[0], Resource.Id.txtCarrito));
+        Do("row lvProductos 0 btnMas");
 
         for (var i = 0; i < 3; i++)
             Do("row lvProductos 0 btnMenos");

@@ -219,9 +219,20 @@ namespace Android.App
             Buttons[ButtonPositive] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>>(text, handler);
         }
 
-        /// <summary>Presses a button: runs its handler, then the dialog goes away.</summary>
+        private readonly Dictionary<int, Android.Widget.Button> buttonViews = new Dictionary<int, Android.Widget.Button>();
+
+        public Android.Widget.Button GetButton(int whichButton)
+        {
+            if (!buttonViews.TryGetValue(whichButton, out var button))
+                buttonViews[whichButton] = button = new Android.Widget.Button(Owner);
+            return button;
+        }
+
+        /// <summary>Presses a button: a click handler set on its view takes the press alone; else its handler runs, then the dialog goes away.</summary>
         public void Press(int which)
         {
+            if (buttonViews.TryGetValue(which, out var view) && view.CallOnClick())
+                return;
             var handler = Buttons[which].Value;
             Dismiss();
             handler?.Invoke(this, new DialogClickEventArgs(which));

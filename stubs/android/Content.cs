@@ -52,6 +52,13 @@ namespace Android.Content.PM
 
 namespace Android.Content
 {
+    public enum DialogButtonType
+    {
+        Neutral = -3,
+        Negative = -2,
+        Positive = -1,
+    }
+
     [Flags]
     public enum ActivityFlags
     {

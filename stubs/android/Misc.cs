@@ -134,6 +134,7 @@ namespace Android.Media
     public class MediaRecorder : Java.Lang.Object
     {
         private string file;
+        private bool recording;
 
         public void SetAudioSource(AudioSource source)
         {
@@ -159,13 +160,17 @@ namespace Android.Media
         public void Start()
         {
             File.WriteAllBytes(file, System.Text.Encoding.ASCII.GetBytes("#!AMR\n"));
+            recording = true;
         }
 
         public void Stop()
         {
+            if (!recording)
+                throw new InvalidOperationException("stop() called in an invalid state");
+            recording = false;
         }
 
-        public void Reset() => file = null;
+        public void Reset() => (file, recording) = (null, false);
 
         public void Release()
         {

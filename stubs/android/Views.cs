@@ -37,8 +37,15 @@ namespace Android.Views
     {
     }
 
+    public enum MotionEventActions
+    {
+        Down = 0,
+        Up = 1,
+    }
+
     public class MotionEvent : Java.Lang.Object
     {
+        public MotionEventActions Action { get; internal set; }
     }
 
     public class View : Java.Lang.Object
@@ -73,11 +80,14 @@ namespace Android.Views
             return true;
         }
 
-        /// <summary>A tap: the touch listener takes it when there is one, else the click.</summary>
+        /// <summary>A tap: the touch listener takes its press and release when there is one, else the click.</summary>
         public void Tap()
         {
             if (Touch != null)
-                Touch(this, new TouchEventArgs(true, new MotionEvent()));
+            {
+                Touch(this, new TouchEventArgs(true, new MotionEvent { Action = MotionEventActions.Down }));
+                Touch(this, new TouchEventArgs(true, new MotionEvent { Action = MotionEventActions.Up }));
+            }
             else
                 CallOnClick();
         }
