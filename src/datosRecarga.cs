@@ -257,11 +257,20 @@ namespace solnoTra
                                 else
                                 {
                                     var deserializer = new JsonDeserializer();
-                                    cls_errores retorno = deserializer.Deserialize<cls_errores>(response);
+                                    // A 200 answer that is not JSON (an error page) leaves retorno
+                                    // null and ends in the failure toast below.
+                                    cls_errores retorno = null;
+                                    try
+                                    {
+                                        retorno = deserializer.Deserialize<cls_errores>(response);
+                                    }
+                                    catch (System.Runtime.Serialization.SerializationException)
+                                    {
+                                    }
 
                                     // setError stores the parsed reply, and getError returns it
                                     // for reading the code and message.
-                                    if (carrito.setError(retorno))
+                                    if (retorno != null && carrito.setError(retorno))
                                     {
                                         cls_errores e = carrito.getError();
                                         Console.WriteLine("Codigo {0}",e.codigo);

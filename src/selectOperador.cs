@@ -141,9 +141,9 @@ namespace solnoTra
                 if (!(string.IsNullOrEmpty(edNumero.Text) || string.IsNullOrEmpty(edValor.Text)))
                 {
 
-                    // int.Parse is applied to the raw text, so the amount field must hold only
-                    // digits.
-                    int valor = int.Parse(edValor.Text);  
+                    // The amount field takes only digits; an amount too long for an int is above
+                    // the maximum.
+                    int valor = int.TryParse(edValor.Text, out int leido) ? leido : int.MaxValue;
                     
                     // The number needs at least 10 characters; there is no upper limit here.
                     if (edNumero.Length() < 10)

@@ -106,6 +106,7 @@ public class TopUpTests : AppTest
             ("300123456", "5000", Resource.String.msgInvalidPhone),
             ("3001234567", "0", Resource.String.msgInvalidValor),
             ("3001234567", "51000", Resource.String.msgVMinimoRecarga),
+            ("3001234567", "99999999999", Resource.String.msgVMinimoRecarga),
             ("3001234567", "1999", Resource.String.msgVMaximoRecarga),
         };
         foreach (var (numero, valor, mensaje) in casos)
@@ -129,7 +130,7 @@ public class TopUpTests : AppTest
     }
 
     [Fact]
-    public void TheTopUpGoesToThePaymentServerAndItsDeclineIsShown()
+    public void TheTopUpGoesToThePaymentServerAndItsDeclineOrAnErrorPageIsShown()
     {
         AbrirDatosTarjeta("btnTigo", "20000");
         Do("type edNumeroTarjeta 4");
@@ -148,6 +149,12 @@ public class TopUpTests : AppTest
         Assert.Null(Dialog());
         Do("click btnCancelar");
         Until(() => Device.Top is selectOperador);
+
+        // An error page with status 200: the wait dialog closes and the failure toast is shown.
+        ConServidor(PaginaDeError, () => { Pagar("btnTigo", "3001234567", "20000"); Until(() => Device.Top is datosRecarga); });
+        LlenarTarjeta("4111111111111111");
+        Do("click btnEnviar");
+        Until(() => LastToast() == Device.GetString(Resource.String.msgErrorAlGestionar) && Shell.TopDialog() == null);
     }
 
     [Fact]
