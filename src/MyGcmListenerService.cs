@@ -32,10 +32,10 @@ namespace solnoTra
             intent.PutExtra("mensaje", message);
             // ClearTop reuses an existing pedidoOk instead of stacking another copy.
             intent.AddFlags(ActivityFlags.ClearTop);
-            // Request code 0 and OneShot make the intent usable only once, and every notification
-            // reuses the same request code.
+            // Every notification reuses request code 0, so Android hands back the pending intent
+            // not yet tapped: UpdateCurrent puts this message in it; OneShot makes it usable once.
             var pendingIntent = PendingIntent.GetActivity(this, 0 /* Request code */, intent,
-                                  PendingIntentFlags.OneShot);
+                                  PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             // AutoCancel removes the notification after it is tapped.
             var notificationBuilder = new Notification.Builder(this)

@@ -283,9 +283,12 @@ public class PushTests : AppTest
     public void APushBecomesANotificationThatOpensPedidoOkWithTheText()
     {
         Launch();
-        Do("push Su pedido va en camino");
         Android.App.Notification n = null;
-        Until(() => { lock (Device.Notifications) return (n = Device.Notifications.LastOrDefault()) != null; });
+        foreach (var texto in new[] { "Su pedido fue recibido", "Su pedido va en camino" })
+        {
+            Do("push " + texto);
+            Until(() => { lock (Device.Notifications) return (n = Device.Notifications.LastOrDefault())?.Text == texto; });
+        }
         Assert.Equal((Device.GetString(Resource.String.app_name), "Su pedido va en camino"), (n.Title, n.Text));
 
         Do("notification");

@@ -322,21 +322,40 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
+        UpdateCurrent = 0x08000000,
         OneShot = 0x40000000,
     }
 
     public class PendingIntent : Java.Lang.Object
     {
+        private static readonly List<PendingIntent> live = new List<PendingIntent>();
+        private int requestCode;
+        private PendingIntentFlags flags;
         private Intent intent;
 
+        /// <summary>As on Android, the same request code and target give back the live one; only UpdateCurrent replaces its extras.</summary>
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent { intent = intent };
+            lock (live)
+            {
+                var p = live.Find(l => l.requestCode == requestCode && l.intent.Component == intent.Component);
+                if (p == null)
+                    live.Add(p = new PendingIntent { requestCode = requestCode, flags = flags, intent = intent });
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                {
+                    p.intent.Extras.Values.Clear();
+                    foreach (var e in intent.Extras.Values)
+                        p.intent.Extras.Values[e.Key] = e.Value;
+                }
+                return p;
+            }
         }
 
-        /// <summary>Fires the intent, as tapping its notification does.</summary>
+        /// <summary>Fires the intent, as tapping its notification does; a OneShot one is then cancelled.</summary>
         public void Send()
         {
+            if (flags.HasFlag(PendingIntentFlags.OneShot))
+                lock (live) live.Remove(this);
             Device.Application.StartActivity(intent);
         }
     }
@@ -403,7 +422,12 @@ namespace Android.App
         public void Notify(int id, Notification notification)
         {
             notification.Id = id;
-            lock (Device.Notifications) Device.Notifications.Add(notification);
+            lock (Device.Notifications)
+            {
+                // As on Android, a notification with the same id replaces the one posted before.
+                Device.Notifications.RemoveAll(n => n.Id == id);
+                Device.Notifications.Add(notification);
+            }
         }
     }
 }

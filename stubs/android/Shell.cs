@@ -19,7 +19,7 @@ namespace AndroidHost
     public static class Shell
     {
         private static int toastsShown;
-        private static int notificationsShown;
+        private static List<Notification> notificationsShown = new List<Notification>();
         private static View infoWindow;
 
         /// <summary>Reads commands until `quit` or the end of input, printing the screen after each.</summary>
@@ -223,9 +223,9 @@ namespace AndroidHost
             }
             lock (Device.Notifications)
             {
-                foreach (var n in Device.Notifications.Skip(notificationsShown))
+                foreach (var n in Device.Notifications.Except(notificationsShown))
                     s.AppendLine("  notification: " + n.Title + " — " + n.Text);
-                notificationsShown = Device.Notifications.Count;
+                notificationsShown = Device.Notifications.ToList();
             }
             return s.ToString();
         }
