@@ -14,11 +14,11 @@ using solnoTra;
 namespace solnoTra
 {
 	/// <summary>
-	/// Starts from the BOOT_COMPLETED filter and from token refresh; it is not exported, so only
+	/// Started by categoriaPrincipalNegocios when the app opens and on token refresh; a service
+	/// gets no broadcasts, so the BOOT_COMPLETED filter starts nothing. It is not exported, so only
 	/// this app can start it directly.
 	/// </summary>
 	[Service(Exported = false), IntentFilter(new[] { "android.intent.action.BOOT_COMPLETED" })]
-	[BroadcastReceiver]
 	class RegistrationIntentService : IntentService
 	{
 		// Each entry is subscribed as "/topics/" plus its name.
