@@ -99,6 +99,13 @@ namespace solnoTra
                 string s = e.Text.ToString();
                 int t = s.Length;
                 int lectRes;
+
+                // Below two digits the brand of a number typed before is cleared.
+                if (t < 2)
+                {
+                    edNumeroTarjeta.SetCompoundDrawablesRelativeWithIntrinsicBounds(null, null, null, null);
+                    tipoTarjeta = null;
+                }
                
                 // A single "4" marks the card as Visa.
                 if (t == 1 && s == "4") {
@@ -160,8 +167,7 @@ namespace solnoTra
                         tipoTarjeta = "DinersClub";
                     }
                 }
-                // At 4 digits only the exact prefixes 2221 and 2720 are matched, not the whole
-                // range between them.
+                // At 4 digits the MasterCard 2-series takes the whole range 2221 to 2720.
                 if (t == 4)
                 {
                     if (s == "6011")
@@ -171,7 +177,7 @@ namespace solnoTra
                         Console.WriteLine("DISCOVER");
                         tipoTarjeta = "Discover";
                     }
-                    else if (s == "2221" || s == "2720")
+                    else if (string.CompareOrdinal(s, "2221") >= 0 && string.CompareOrdinal(s, "2720") <= 0)
                     {
                         lectRes = Resources.GetIdentifier("mastercard", "drawable", PackageName);
                         edNumeroTarjeta.SetCompoundDrawablesRelativeWithIntrinsicBounds(null, null, Resources.GetDrawable(lectRes), null);
