@@ -106,6 +106,7 @@ public class TopUpTests : AppTest
             ("300123456", "5000", Resource.String.msgInvalidPhone),
             ("3001234567", "0", Resource.String.msgInvalidValor),
             ("3001234567", "51000", Resource.String.msgVMinimoRecarga),
+            ("3001234567", "99999999999", Resource.String.msgVMinimoRecarga),
             ("3001234567", "1999", Resource.String.msgVMaximoRecarga),
         };
         foreach (var (numero, valor, mensaje) in casos)
@@ -129,7 +130,7 @@ public class TopUpTests : AppTest
     }
 
     [Fact]
-    public void TheTopUpGoesToThePaymentServerAndItsDeclineIsShown()
+    public void TheTopUpGoesToThePaymentServerAndItsDeclineOrAnErrorPageIsShown()
     {
         AbrirDatosTarjeta("btnTigo", "20000");
         Do("type edNumeroTarjeta 4");
@@ -148,6 +149,12 @@ public class TopUpTests : AppTest
         Assert.Null(Dialog());
         Do("click btnCancelar");
         Until(() => Device.Top is selectOperador);
+
+        // An error page with status 200: the wait dialog closes and the failure toast is shown.
+        ConServidor(PaginaDeError, () => { Pagar("btnTigo", "3001234567", "20000"); Until(() => Device.Top is datosRecarga); });
+        LlenarTarjeta("4111111111111111");
+        Do("click btnEnviar");
+        Until(() => LastToast() == Device.GetString(Resource.String.msgErrorAlGestionar) && Shell.TopDialog() == null);
     }
 
     [Fact]
@@ -276,9 +283,12 @@ public class PushTests : AppTest
     public void APushBecomesANotificationThatOpensPedidoOkWithTheText()
     {
         Launch();
-        Do("push Su pedido va en camino");
         Android.App.Notification n = null;
-        Until(() => { lock (Device.Notifications) return (n = Device.Notifications.LastOrDefault()) != null; });
+        foreach (var texto in new[] { "Su pedido fue recibido", "Su pedido va en camino" })
+        {
+            Do("push " + texto);
+            Until(() => { lock (Device.Notifications) return (n = Device.Notifications.LastOrDefault())?.Text == texto; });
+        }
         Assert.Equal((Device.GetString(Resource.String.app_name), "Su pedido va en camino"), (n.Title, n.Text));
 
         Do("notification");
