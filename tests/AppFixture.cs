@@ -84,6 +84,19 @@ public abstract class AppTest
         finally { Environment.SetEnvironmentVariable("IPSERVIDOR", antes); }
     }
 
+    /// <summary>
+    /// Runs `accion` while the replacement holds requests to `ruta`: the request must go out off
+    /// the UI thread, so the progress dialog shows while its answer is held.
+    /// </summary>
+    protected static void FueraDelHiloUi(string ruta, Action accion)
+    {
+        using var peticiones = new Peticiones(ruta);
+        accion();
+        Until(() => peticiones.Total == 1);
+        Assert.Equal(0, peticiones.Terminadas);
+        Assert.IsType<Android.App.ProgressDialog>(Shell.TopDialog());
+    }
+
     private static readonly Lazy<string> paginaDeError = new(() =>
     {
         var app = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });

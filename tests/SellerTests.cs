@@ -123,15 +123,11 @@ public class SellerTests : AppTest
     [Fact]
     public void LoginStoresTheSellerAndLoadsCatalogueAndOwnCustomers()
     {
-        using (var login = new Peticiones("/solnotraProveedores/app/controllers/ctr_loginMovil.php"))
+        FueraDelHiloUi("/solnotraProveedores/app/controllers/ctr_loginMovil.php", () =>
         {
-            // The check goes out off the UI thread: the progress dialog shows while the server holds it.
             AbrirProveedores();
             Entrar(0, "jperez", "1234");
-            Until(() => login.Total == 1);
-            Assert.Equal(0, login.Terminadas);
-            Assert.IsType<Android.App.ProgressDialog>(Shell.TopDialog());
-        }
+        });
         Until(() => Device.Top is ListaCategoriasProveedor && carrito.getProductosPCategorias(1).Count == 2 && carrito.getAllClientesProveedor().Count > 0);
         Device.RunUntilQuiet();
         using (var db = Db()) Assert.Equal(1, db.Table<cls_vendedor>().Count());
@@ -292,14 +288,7 @@ public class SellerTests : AppTest
         Assert.Equal("800333444", Text("txtCC"));
         Assert.Equal("Jorge Beltran", Text("txtNombres"));
         Do("type txtNota Entregar en la tarde");
-        using (var envio = new Peticiones("/solnotraProveedores/pedidos.php"))
-        {
-            // The order goes out off the UI thread: the progress dialog shows while the server holds it.
-            Do("dialog positive");
-            Until(() => envio.Total == 1);
-            Assert.Equal(0, envio.Terminadas);
-            Assert.IsType<Android.App.ProgressDialog>(Shell.TopDialog());
-        }
+        FueraDelHiloUi("/solnotraProveedores/pedidos.php", () => Do("dialog positive"));
         Until(() => Device.Top is pedidoOkProveedor);
 
         PedidoVendedor p;

@@ -184,14 +184,7 @@ public class ShopperTests : AppTest
         Assert.Equal(Device.GetString(Resource.String.Error_Cerrada), LastToast());
         Assert.IsType<ListaTiendas>(Device.Top);
 
-        using (var descarga = new Peticiones("/solnoTraDBv2/app/controllers/ctr_movil.php"))
-        {
-            // The products download off the UI thread: the progress dialog shows while the server holds them.
-            Do("row lvPedidos 0");
-            Until(() => descarga.Total == 1);
-            Assert.Equal(0, descarga.Terminadas);
-            Assert.IsType<Android.App.ProgressDialog>(Shell.TopDialog());
-        }
+        FueraDelHiloUi("/solnoTraDBv2/app/controllers/ctr_movil.php", () => Do("row lvPedidos 0"));
         Until(() => Device.Top is categoriaProductos);
         Assert.Equal(Tiendas(1)[0].db, new md_carrito().getTiendaActiva().db);
         Do("back");
