@@ -276,7 +276,7 @@ namespace solnoTra
 
                             // Both a body and HTTP 200 are required; otherwise the
                             // connection-error alert is shown.
-                            if (!string.IsNullOrWhiteSpace(response.Content) && response.StatusCode.GetHashCode() == 200) 
+                            if (!string.IsNullOrWhiteSpace(response.Content) && response.StatusCode == System.Net.HttpStatusCode.OK) 
                             {
                                 switch (a)
                                 {

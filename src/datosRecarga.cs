@@ -254,7 +254,7 @@ namespace solnoTra
                     
                                 // An empty body or any status other than 200 only closes the
                                 // dialog and logs; the user gets no message.
-                                if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+                                if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
                                 {
                                     
                                     progressDialog.Dismiss();

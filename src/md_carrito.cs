@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using SQLite;
 
 namespace solnoTra
@@ -87,7 +88,7 @@ namespace solnoTra
 
             IRestResponse response = client.Execute(request);
 
-            if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+            if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
             {
                 Console.WriteLine("Disculpe, algo inesperado a sucedido " + response.Content);
                 return false;
@@ -110,7 +111,7 @@ namespace solnoTra
 
             IRestResponse response = client.Execute(request);
 
-            if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+            if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
             {
                 Console.WriteLine("Disculpe, algo inesperado a sucedido " + response.Content);
                 return false;
@@ -151,7 +152,7 @@ namespace solnoTra
             IRestResponse response = client.Execute(request);
             Console.WriteLine("Esto trajo estsa Mierda: {0}", response.Content);
 
-			if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+			if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 			{
 				Console.WriteLine("Disculpe, algo inesperado a sucedido " + response.Content);
 				return -1;
@@ -253,7 +254,7 @@ namespace solnoTra
 			request2.AddParameter("operacion", "getAllTienda");
 			request2.RequestFormat = DataFormat.Json;
 			IRestResponse response2 = client2.Execute(request2);
-            if (string.IsNullOrWhiteSpace(response2.Content) || (int)response2.StatusCode != 200)
+            if (string.IsNullOrWhiteSpace(response2.Content) || response2.StatusCode != HttpStatusCode.OK)
             {
                 return "0";
             }
@@ -324,7 +325,7 @@ namespace solnoTra
             request.RequestFormat = DataFormat.Json;
             //Ejecutamos
             IRestResponse response = client.Execute(request);
-            if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+            if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
             {
                 return "Disculpe, algo inesperado a sucedido al descargar los productos " + response.Content;
             }
@@ -509,7 +510,7 @@ namespace solnoTra
 			//Ejecutamos
 			IRestResponse response = client.Execute(request);
 			Console.WriteLine("Esto trajo el PHP " + response.Content);
-			if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+			if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 			{
 				Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar las categorias new " + response.Content);
 				return;
@@ -572,7 +573,7 @@ namespace solnoTra
 			{
 				// The answer comes on another thread: it writes through a connection of its own.
 				var db = new SQLiteConnection(pathToDatabase, false);
-				if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+				if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 				{
 					Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
 					return;
@@ -622,7 +623,7 @@ namespace solnoTra
 			request.RequestFormat = DataFormat.Json;
 
 			IRestResponse response = client.Execute(request);
-			if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+			if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 			{
 				respuesta = -1;
 			}
@@ -669,7 +670,7 @@ namespace solnoTra
 			//Ejecutamos
 			IRestResponse response = client.Execute(request);
 			Console.WriteLine(response.Content);
-			if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+			if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 			{
 				Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
 				return;
@@ -709,7 +710,7 @@ namespace solnoTra
 			{
 				// The answer comes on another thread: it writes through a connection of its own.
 				var db = new SQLiteConnection(pathToDatabase, false);
-				if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+				if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 				{
 					Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
 					return;
@@ -751,7 +752,7 @@ namespace solnoTra
 
             if (response.Content != "1")
             {
-                if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+                if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
                 {
                     Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
                     return;
@@ -878,7 +879,7 @@ namespace solnoTra
 			//Ejecutamos
 			IRestResponse response = client.Execute(request);
 			Console.WriteLine(response.Content);
-			if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+			if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 			{
 				Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
 				return true;
@@ -919,7 +920,7 @@ namespace solnoTra
 			//Ejecutamos
 			IRestResponse response = client.Execute(request);
 			Console.WriteLine(response.Content);
-			if (string.IsNullOrWhiteSpace(response.Content) || (int)response.StatusCode != 200)
+			if (string.IsNullOrWhiteSpace(response.Content) || response.StatusCode != HttpStatusCode.OK)
 			{
 				Console.WriteLine("Disculpe, algo inesperado a sucedido al descargar los Proveedores " + response.Content);
 				return true;
