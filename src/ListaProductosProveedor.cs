@@ -67,7 +67,7 @@ namespace solnoTra
             {
                 // The cart screen is opened only when the cart total is non-zero; a zero total
                 // shows a dialog instead.
-                if (carrito.getValorCompraP() != Convert.ToDecimal(0))
+                if (carrito.getValorCompraP() != 0)
                 {
                     StartActivity(typeof(detalles_carrito_proveedor));
                 }

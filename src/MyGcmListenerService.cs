@@ -39,11 +39,11 @@ namespace solnoTra
 
             // AutoCancel removes the notification after it is tapped.
             var notificationBuilder = new Notification.Builder(this)
-                        .SetSmallIcon((int) Resource.Mipmap.Icon)
+                        .SetSmallIcon(Resource.Mipmap.Icon)
                         .SetContentTitle(GetString(Resource.String.app_name))
                         .SetContentText(message)
                         .SetAutoCancel(true)
-                        .SetDefaults((NotificationDefaults)(NotificationDefaults.Sound | NotificationDefaults.Vibrate))
+                        .SetDefaults(NotificationDefaults.Sound | NotificationDefaults.Vibrate)
                         .SetContentIntent(pendingIntent)
                         .SetWhen(Java.Lang.JavaSystem.CurrentTimeMillis());
 

@@ -511,7 +511,7 @@ namespace solnoTra
         {
             // True only when there is an active network that is connected; this does not test
             // whether the server can be reached.
-            NetworkInfo networkInfo = ((ConnectivityManager)GetSystemService("connectivity")).ActiveNetworkInfo;
+            NetworkInfo networkInfo = ((ConnectivityManager)GetSystemService(ConnectivityService)).ActiveNetworkInfo;
             if (networkInfo != null && networkInfo.IsConnected)
             {
                 return true;

@@ -49,7 +49,7 @@ namespace solnoTra
             btnComprar.Click += (b, e) =>
             {
                 // Checks the store, not the label, so a cart emptied by removals is caught.
-                if (carrito.getValorCompraP() != Convert.ToDecimal(0))
+                if (carrito.getValorCompraP() != 0)
                 {
                     Intent intent = new Intent(this, typeof(ListaClientes));
                     // The total is passed on as formatted text, separators and "$ " included, not

@@ -81,7 +81,7 @@ namespace solnoTra
                 txtNumero = row.FindViewById<EditText>(Resource.Id.txtNumero);
                 int num;
                 // A cleared box counts as 0.
-                Int32.TryParse(txtNumero.Text.ToString(), out num);
+                Int32.TryParse(txtNumero.Text, out num);
                 // Quantity can rise only up to invinicial, the stock on hand; e.g. with 3
                 // available a fourth tap does nothing.
                 if (num < item.invinicial)
@@ -103,7 +103,7 @@ namespace solnoTra
             {
                 txtNumero = row.FindViewById<EditText>(Resource.Id.txtNumero);
                 int num;
-                Int32.TryParse(txtNumero.Text.ToString(), out num);
+                Int32.TryParse(txtNumero.Text, out num);
 
 				// Quantity never goes below zero; at zero the value is written back as 0.
 				if (num > 0)
@@ -112,7 +112,7 @@ namespace solnoTra
 					md_carrito carrito = new md_carrito();
 					carrito.updateCantidadCarritoP(item.idproducto, num);
 					txtValorTotal.Text = carrito.getValorCompraP().ToString("N", nfi);
-					txtCantidad.Text = string.Format("{0}", carrito.countProductosP().ToString());
+					txtCantidad.Text = carrito.countProductosP().ToString();
                     this.NotifyDataSetChanged();
 				}
                 else
@@ -174,7 +174,7 @@ namespace solnoTra
 
             // The discount block is shown only for a non-zero discount; otherwise it is hidden but
             // still takes up its space.
-            if(item.descuento != Convert.ToDecimal(0))
+            if(item.descuento != 0)
             {
                 row.FindViewById<TextView>(Resource.Id.p_descuentoNormal).Text = item.valornormal.ToString("N", nfi);
                 row.FindViewById<TextView>(Resource.Id.p_descuento).Text = item.descuento.ToString("N", nfi) + "%";

@@ -65,7 +65,7 @@ namespace solnoTra
             view.FindViewById<TextView>(Resource.Id.txtDetalle).Text = item.direccion;
             view.FindViewById<TextView>(Resource.Id.txtServicios).Text = item.telefonos + " - " + item.celulares;
             // The rating is rounded to one decimal, so 4.26 displays as 4.3.
-            view.FindViewById<TextView>(Resource.Id.txtCalificacion).Text = System.Math.Round((double)item.calificacion, 1).ToString();
+            view.FindViewById<TextView>(Resource.Id.txtCalificacion).Text = System.Math.Round(item.calificacion, 1).ToString();
 
             var img = view.FindViewById<ImageView>(Resource.Id.imgBanner);
             // The logo URL is the server IP plus the base path plus "/app/logos/" plus the store's
