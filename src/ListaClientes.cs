@@ -90,7 +90,6 @@ namespace solnoTra
                     // Both timeout and cancellation token are null, so this waits until the plugin
                     // returns a position.
                     var position = await locator.GetPositionAsync(null, null, false);
-                    var data = position.ToString();
                     System.Console.WriteLine(position.Latitude.ToString());
                     System.Console.WriteLine(position.Longitude.ToString());
 

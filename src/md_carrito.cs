@@ -117,7 +117,6 @@ namespace solnoTra
                 return false;
             }
 
-            String responsee = response.Content;
 			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
@@ -258,7 +257,6 @@ namespace solnoTra
             {
                 return "0";
             }
-			String responsee = response2.Content;
 			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
@@ -329,7 +327,6 @@ namespace solnoTra
             {
                 return "Disculpe, algo inesperado a sucedido al descargar los productos " + response.Content;
             }
-            String responsee = response.Content;
             RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
             try
@@ -517,7 +514,6 @@ namespace solnoTra
 			}
 
 			Console.WriteLine("Categorias " + response.Content);
-			String responsee = response.Content;
 			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
@@ -579,7 +575,6 @@ namespace solnoTra
 					return;
 				}
 
-				String responsee = response.Content;
 				RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 				List<cls_proveedores> response_Deserialized = deserial.Deserialize<List<cls_proveedores>>(response);
@@ -607,8 +602,7 @@ namespace solnoTra
 
 		public cls_proveedores getProveedor(int idproveedor)
 		{
-			var a = db.Table<cls_proveedores>().Where(v => v.idproveedorsolnotra == idproveedor).FirstOrDefault();
-			return a;
+			return db.Table<cls_proveedores>().Where(v => v.idproveedorsolnotra == idproveedor).FirstOrDefault();
 		}
 
 		public int logueo(int idproveedor, String dba, String usuario, String clave)
@@ -677,7 +671,6 @@ namespace solnoTra
 			}
 
 			Console.WriteLine("Categorias " + response.Content);
-			String responsee = response.Content;
 			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
@@ -716,7 +709,6 @@ namespace solnoTra
 					return;
 				}
 
-				String responsee = response.Content;
 				RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
@@ -885,7 +877,6 @@ namespace solnoTra
 				return true;
 			}
 
-			String responsee = response.Content;
 			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
@@ -926,7 +917,6 @@ namespace solnoTra
 				return true;
 			}
 
-			String responsee = response.Content;
 			RestSharp.Serialization.Json.JsonDeserializer deserial = new RestSharp.Serialization.Json.JsonDeserializer();
 
 
