@@ -158,12 +158,12 @@ namespace solnoTra
                     }
                     else if (valor >= 51000)
                     {
-                        Android.Widget.Toast.MakeText(this, GetString(Resource.String.msgVMinimoRecarga), Android.Widget.ToastLength.Long).Show();
+                        Android.Widget.Toast.MakeText(this, GetString(Resource.String.msgVMaximoRecarga), Android.Widget.ToastLength.Long).Show();
                         return;
                     }
                     else if (valor <= 1999)
                     {
-                        Android.Widget.Toast.MakeText(this, GetString(Resource.String.msgVMaximoRecarga), Android.Widget.ToastLength.Long).Show();
+                        Android.Widget.Toast.MakeText(this, GetString(Resource.String.msgVMinimoRecarga), Android.Widget.ToastLength.Long).Show();
                         return;
                     }
                     else

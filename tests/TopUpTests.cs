@@ -105,9 +105,9 @@ public class TopUpTests : AppTest
             (null, "5000", Resource.String.msgEmpty),
             ("300123456", "5000", Resource.String.msgInvalidPhone),
             ("3001234567", "0", Resource.String.msgInvalidValor),
-            ("3001234567", "51000", Resource.String.msgVMinimoRecarga),
-            ("3001234567", "99999999999", Resource.String.msgVMinimoRecarga),
-            ("3001234567", "1999", Resource.String.msgVMaximoRecarga),
+            ("3001234567", "51000", Resource.String.msgVMaximoRecarga),
+            ("3001234567", "99999999999", Resource.String.msgVMaximoRecarga),
+            ("3001234567", "1999", Resource.String.msgVMinimoRecarga),
         };
         foreach (var (numero, valor, mensaje) in casos)
         {
