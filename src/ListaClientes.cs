@@ -300,7 +300,7 @@ namespace solnoTra
                                         Intent linkPedidoOk = new Intent(this.ApplicationContext, typeof(pedidoOkProveedor));
                                         // Counters are read after setVenta, so they include this
                                         // order.
-                                        linkPedidoOk.PutExtra("cotador", carrito.countVentas()); //SE CARGAN LAS VENTAS ACUMULADAS
+                                        linkPedidoOk.PutExtra("contador", carrito.countVentas()); //SE CARGAN LAS VENTAS ACUMULADAS
                                         linkPedidoOk.PutExtra("total", carrito.getGranTotal().ToString()); //SE CARGAN EL GRAN TOTAL DE TOD9AS LAS VENTAS
 
                                         b.Dispose();

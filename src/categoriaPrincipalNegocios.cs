@@ -33,9 +33,9 @@ namespace solnoTra
         private TextView txtValorTotal;
 
         /// <summary>
-        /// The cantdaor.
+        /// The contador.
         /// </summary>
-        private TextView cantdaor;
+        private TextView contador;
 
         public ViewPager pager;
 
@@ -57,7 +57,7 @@ namespace solnoTra
             this.SetSupportActionBar(toolbar);
             this.btnCarritoFooter = this.FindViewById<Button>(Resource.Id.btnCarritoFooter);
         
-            this.cantdaor = this.FindViewById<TextView>(Resource.Id.txtCantidad);
+            this.contador = this.FindViewById<TextView>(Resource.Id.txtCantidad);
             this.btnCarritoFooter.Click += (b, e) =>
                 {
                     md_carrito carrito = new md_carrito();

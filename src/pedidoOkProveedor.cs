@@ -26,7 +26,7 @@ namespace solnoTra
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.pedidoOk);
             LinearLayout btnContinuar = FindViewById<LinearLayout>(Resource.Id.btnContinuar2);
-            int cCotador = Intent.GetIntExtra("cotador", 0);
+            int contador = Intent.GetIntExtra("contador", 0);
             // The "total" extra must be present and parse as a number under the device culture, or
             // double.Parse throws.
             double vender = double.Parse(Intent.GetStringExtra("total"));
@@ -36,7 +36,7 @@ namespace solnoTra
             TextView txt = FindViewById<TextView>(Resource.Id.newtext);
             TextView txt2 = FindViewById<TextView>(Resource.Id.newtext2);
 
-            txt.Text = "NUM. VENTAS HOY: " + cCotador.ToString();
+            txt.Text = "NUM. VENTAS HOY: " + contador.ToString();
             // "N" adds thousands separators only; the "$ " is part of the literal.
             txt2.Text = "TOTAL VENDIDO:  $ " + vender.ToString("N", nfi);
 
