@@ -10,7 +10,7 @@ namespace solnoTra
     {
         private object lockObj = new object();
 
-        private Dictionary<TKey, TValue> hashset = new Dictionary<TKey, TValue>();
+        private Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>();
 
         public HashTable()
         {
@@ -25,13 +25,13 @@ namespace solnoTra
             {
                 // Because the check and the add happen under the same lock, a concurrent Put of
                 // the same key cannot cause a duplicate-key exception.
-                if (hashset.ContainsKey(key))
+                if (dictionary.ContainsKey(key))
                 {
-                    hashset[key] = value;
+                    dictionary[key] = value;
                 }
                 else
                 {
-                    hashset.Add(key, value);
+                    dictionary.Add(key, value);
                 }
             }
         }
@@ -46,9 +46,9 @@ namespace solnoTra
             var value = default(TValue);
             lock (lockObj)
             {
-                if (hashset.ContainsKey(key))
+                if (dictionary.ContainsKey(key))
                 {
-                    value = hashset[key];
+                    value = dictionary[key];
                 }
             }
             return value;
@@ -62,7 +62,7 @@ namespace solnoTra
             lock (lockObj)
             {
                 // Removing a key that is not present does nothing.
-                hashset.Remove(key);
+                dictionary.Remove(key);
             }
         }
     }
