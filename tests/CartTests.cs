@@ -10,7 +10,7 @@ using Xunit;
 
 namespace solnoTra.Tests;
 
-/// <summary>Issue 5: the shopper's cart, the saved order, sending the order and its confirmation.</summary>
+/// <summary>The shopper's cart, the saved order, sending the order and its confirmation.</summary>
 public class CartTests : AppTest
 {
     public CartTests(AppFixture app) : base(app)
